@@ -71,6 +71,14 @@ namespace AlexaSkills
         {
             CollectionChanged += FullObservableCollectionCollectionChanged;
         }
+
+        public TrulyObservableCollection(System.Collections.Generic.IEnumerable<T> items) : this()
+        {
+            foreach (var item in items)
+            {
+                Add(item);
+            }
+        }
         /// <summary>
         /// Keeps handlers attached only to current items: hook added items and unhook removed ones.
         /// </summary>

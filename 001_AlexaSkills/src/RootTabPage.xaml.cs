@@ -121,6 +121,8 @@ namespace AlexaSkills
 			this.PageMore = (More)this.Children[4];
 			this.PageMore.SetUpRoot(this);
 
+			((FavSkills)((NavigationPage)this.Children[5]).CurrentPage).SetupRootTabPage(this);
+
 
             // Settings plugin for saving user defined values between app sessions onto the device.
             // See Helpers/Settings.cs for the individual setting saved/retrieved.
