@@ -24,7 +24,7 @@ namespace AlexaSkills
 
 
                 // Results go to completed, which must be set before this call.
-                downloader.DownloadTextFile("https://www.dropbox.com/s/DROPBOX_SHARE_ID/skills.json?dl=1", completed);
+                downloader.DownloadTextFile(GlobalSettings.SkillsDownloadLink, completed);
             }
         }
     }

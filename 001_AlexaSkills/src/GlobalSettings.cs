@@ -52,6 +52,11 @@ namespace AlexaSkills
         public static string DataFilePathBaseSkills = "AlexaSkills.Data.AlexaSkills.json";
         public static string DataFilePathTop10Skills = "AlexaSkills.Data.Top10Skills.json";
 
+        /// <summary>
+        /// The daily skills feed.
+        /// </summary>
+        public static string SkillsDownloadLink = "https://www.dropbox.com/s/DROPBOX_SHARE_ID/skills.json?dl=1";
+
         public static string ShareAppLink = "http://www.dorlatix.example/AlexaSkills.html";
         public static string ShareAppTitle = "Alexa Skills";
 
