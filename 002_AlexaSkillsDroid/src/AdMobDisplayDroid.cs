@@ -3,6 +3,8 @@ using AlexaSkills.Helpers;
 using System;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(AlexaSkills.Droid.AdMobDisplayDroid))]
+
 namespace AlexaSkills.Droid
 {
     public class AdMobDisplayDroid : IAdMobDisplay

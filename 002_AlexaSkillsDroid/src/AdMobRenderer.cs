@@ -5,6 +5,8 @@ using AlexaSkills.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(AlexaSkills.AdMobBannerView), typeof(AlexaSkills.Droid.AdMobRenderer))]
+
 namespace AlexaSkills.Droid
 {
     public class AdMobRenderer : ViewRenderer<AdMobBannerView, AdView>

@@ -4,6 +4,8 @@ using Android.Net;
 using AlexaSkills.Helpers;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(AlexaSkills.Droid.DRALADEXSocialFollowDroid))]
+
 namespace AlexaSkills.Droid
 {
     /// <summary>

@@ -7,6 +7,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(AlexaSkills.Droid.DownloaderDroid))]
+
 namespace AlexaSkills.Droid
 {
     public class DownloaderDroid : IDownloader

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(AlexaSkills.Droid.InAppPurchasesDroid))]
+
 namespace AlexaSkills.Droid
 {
     /// <summary>

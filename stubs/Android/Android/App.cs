@@ -1,0 +1,131 @@
+// Stand-in for Mono.Android's Android.App, Android.Content, Android.Net and Android.OS types
+// that the app uses; Android itself cannot run here. The device has a browser and no other app.
+using System;
+using Android.Content;
+using Android.OS;
+
+namespace Android.App
+{
+	public enum Result
+	{
+		Canceled = 0,
+		FirstUser = 1,
+		Ok = -1
+	}
+
+	public class Activity : Context
+	{
+		protected virtual void OnCreate(Bundle savedInstanceState)
+		{
+		}
+
+		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data)
+		{
+		}
+
+		/// <summary>
+		/// How the launcher and the system start the activity and hand it a result, as Android does.
+		/// </summary>
+		public void PerformCreate(Bundle savedInstanceState)
+		{
+			OnCreate(savedInstanceState);
+		}
+
+		public void PerformActivityResult(int requestCode, Result resultCode, Intent data)
+		{
+			OnActivityResult(requestCode, resultCode, data);
+		}
+	}
+}
+
+namespace Android.Content
+{
+	public class Context
+	{
+		/// <summary>
+		/// Only a browser is installed: it opens http and https links, and nothing handles any other.
+		/// </summary>
+		public void StartActivity(Intent intent)
+		{
+			var scheme = intent.Data == null ? null : intent.Data.Scheme;
+			if (intent.Action != Intent.ActionView || (scheme != "http" && scheme != "https"))
+			{
+				throw new ActivityNotFoundException("No Activity found to handle " + intent.Data);
+			}
+			Console.WriteLine("Browser opened: " + intent.Data);
+		}
+	}
+
+	[Flags]
+	public enum ActivityFlags
+	{
+		NewTask = 0x10000000
+	}
+
+	public class Intent
+	{
+		public const string ActionView = "android.intent.action.VIEW";
+
+		public Intent(string action, Android.Net.Uri uri)
+		{
+			Action = action;
+			Data = uri;
+		}
+
+		public string Action { get; private set; }
+		public Android.Net.Uri Data { get; private set; }
+		public ActivityFlags Flags { get; private set; }
+
+		public Intent AddFlags(ActivityFlags flags)
+		{
+			Flags |= flags;
+			return this;
+		}
+	}
+
+	public class ActivityNotFoundException : Exception
+	{
+		public ActivityNotFoundException(string message) : base(message)
+		{
+		}
+	}
+}
+
+namespace Android.Net
+{
+	public class Uri
+	{
+		readonly string text;
+
+		Uri(string uriString)
+		{
+			text = uriString;
+		}
+
+		public static Uri Parse(string uriString)
+		{
+			return new Uri(uriString);
+		}
+
+		public string Scheme
+		{
+			get
+			{
+				int colon = text.IndexOf(':');
+				return colon > 0 ? text.Substring(0, colon).ToLowerInvariant() : null;
+			}
+		}
+
+		public override string ToString()
+		{
+			return text;
+		}
+	}
+}
+
+namespace Android.OS
+{
+	public class Bundle
+	{
+	}
+}
