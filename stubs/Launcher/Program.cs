@@ -1,9 +1,15 @@
-// Plays Android's launcher: creates MainActivity and starts it, then waits for the user to close
-// the app (a line on standard input), writes the page shown once more, and ends.
+// Plays Android's launcher: creates MainActivity and starts it, runs the main thread's queue until
+// the user closes the app (a line on standard input), writes the page shown once more, and ends.
 using System;
+using System.Threading.Tasks;
+using Android.OS;
 using AlexaSkills.Droid;
 
 var activity = new MainActivity();
 activity.PerformCreate(null);
-Console.ReadLine();
+var closing = Task.Run(() => Console.ReadLine());
+while (!closing.IsCompleted)
+{
+	Looper.RunPending(TimeSpan.FromMilliseconds(50));
+}
 activity.WriteCurrentPage();

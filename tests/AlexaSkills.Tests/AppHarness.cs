@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using AlexaSkills.Droid;
+using Android.OS;
 using Xamarin.Forms;
 using Xunit;
 
@@ -87,11 +88,12 @@ namespace AlexaSkills.Tests
 		}
 
 		/// <summary>
-		/// Launches the app, by default on an emptied settings file, and waits until the Skill tab
-		/// is past its download.
+		/// Launches the app with this daily feed, by default on an emptied settings file, and waits
+		/// until the Skill tab and the Prev tab are past its download.
 		/// </summary>
-		public static RootTabPage Start(bool keepSettings = false)
+		public static RootTabPage Start(string feed = null, bool keepSettings = false)
 		{
+			Feed = feed;
 			if (!keepSettings)
 			{
 				ClearSettings();
@@ -101,7 +103,8 @@ namespace AlexaSkills.Tests
 			new MainActivity().PerformCreate(null);
 			var root = (RootTabPage)Application.Current.MainPage;
 			var title = root.PageLatestSkill.FindByName<Label>("lblTitle");
-			WaitFor(() => title.Text != "Downloading...");
+			var months = root.PagePreviousSkill.FindByName<ListView>("tblPrevMonths");
+			WaitFor(() => title.Text != "Downloading..." && months.ItemsSource == root.skillsList.PreviousMonths);
 			return root;
 		}
 
@@ -121,7 +124,7 @@ namespace AlexaSkills.Tests
 			while (!condition())
 			{
 				Assert.True(DateTime.Now < end, "timed out");
-				Thread.Sleep(20);
+				Looper.RunPending(TimeSpan.FromMilliseconds(20));
 			}
 		}
 

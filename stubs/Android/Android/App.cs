@@ -1,6 +1,8 @@
 // Stand-in for Mono.Android's Android.App, Android.Content, Android.Net and Android.OS types
 // that the app uses; Android itself cannot run here. The device has a browser and no other app.
 using System;
+using System.Collections.Concurrent;
+using System.Threading;
 using Android.Content;
 using Android.OS;
 
@@ -24,10 +26,12 @@ namespace Android.App
 		}
 
 		/// <summary>
-		/// How the launcher and the system start the activity and hand it a result, as Android does.
+		/// How the launcher and the system start the activity and hand it a result, as Android does:
+		/// on the main thread, whose posted work waits for the Looper.
 		/// </summary>
 		public void PerformCreate(Bundle savedInstanceState)
 		{
+			SynchronizationContext.SetSynchronizationContext(Looper.MainThread);
 			OnCreate(savedInstanceState);
 		}
 
@@ -127,5 +131,42 @@ namespace Android.OS
 {
 	public class Bundle
 	{
+	}
+
+	/// <summary>
+	/// The main thread's message queue: work posted to the main thread, such as a finished
+	/// download's callback, runs only when the main thread runs the queue.
+	/// </summary>
+	public sealed class Looper : SynchronizationContext
+	{
+		static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+
+		internal static readonly Looper MainThread = new Looper();
+
+		Looper()
+		{
+		}
+
+		public override void Post(SendOrPostCallback d, object state)
+		{
+			queue.Add(() => d(state));
+		}
+
+		/// <summary>
+		/// Runs the work posted so far on the calling thread, the main thread, waiting up to the
+		/// given time for the first.
+		/// </summary>
+		public static void RunPending(TimeSpan wait)
+		{
+			Action work;
+			if (queue.TryTake(out work, wait))
+			{
+				do
+				{
+					work();
+				}
+				while (queue.TryTake(out work));
+			}
+		}
 	}
 }
