@@ -141,7 +141,7 @@ namespace Xamarin.Forms
 
 		public void OpenUriAction(Uri uri)
 		{
-			Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));
+			Forms.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));
 		}
 
 		public void StartTimer(TimeSpan interval, Func<bool> callback)
@@ -167,11 +167,6 @@ namespace Xamarin.Forms
 		public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
 		{
 			return new SizeRequest(new Size(0, 0));
-		}
-
-		Context Context
-		{
-			get { return Forms.Context; }
 		}
 	}
 
