@@ -18,17 +18,8 @@ namespace Android.Gms.Ads
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
-
-		public AdSize(int width, int height)
-		{
-			Width = width;
-			Height = height;
-		}
-
-		public int Width { get; private set; }
-		public int Height { get; private set; }
+		public static readonly AdSize Banner = new AdSize();
+		public static readonly AdSize SmartBanner = new AdSize();
 	}
 
 	public class AdListener

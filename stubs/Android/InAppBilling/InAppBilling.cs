@@ -22,7 +22,6 @@ namespace Xamarin.InAppBilling
 	public class Product
 	{
 		public string ProductId { get; set; }
-		public string Type { get; set; }
 	}
 
 	public class Purchase
@@ -102,7 +101,7 @@ namespace Xamarin.InAppBilling
 			IList<Product> products = new List<Product>();
 			foreach (var sku in skuList)
 			{
-				products.Add(new Product { ProductId = sku, Type = itemType });
+				products.Add(new Product { ProductId = sku });
 			}
 			return Task.FromResult(products);
 		}
