@@ -77,11 +77,12 @@ namespace Android.Content
 
 		public string Action { get; private set; }
 		public Android.Net.Uri Data { get; private set; }
-		public ActivityFlags Flags { get; private set; }
 
+		/// <summary>
+		/// The browser opens every link the same way, so the flags change nothing here.
+		/// </summary>
 		public Intent AddFlags(ActivityFlags flags)
 		{
-			Flags |= flags;
 			return this;
 		}
 	}

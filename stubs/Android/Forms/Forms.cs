@@ -144,16 +144,18 @@ namespace Xamarin.Forms
 			Forms.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));
 		}
 
+		/// <summary>
+		/// The callback runs on the main thread, as on Android, until it returns false.
+		/// </summary>
 		public void StartTimer(TimeSpan interval, Func<bool> callback)
 		{
-			Task.Run(async () =>
+			Task.Delay(interval).ContinueWith(t => Looper.MainThread.Post(state =>
 			{
-				do
+				if (callback())
 				{
-					await Task.Delay(interval);
+					StartTimer(interval, callback);
 				}
-				while (callback());
-			});
+			}, null));
 		}
 
 		public void QuitApplication()
@@ -176,7 +178,7 @@ namespace Xamarin.Forms
 
 		protected override void EnableTimer()
 		{
-			timer = new Timer(state => SendSignals(), null, 16, 16);
+			timer = new Timer(state => Looper.MainThread.Post(signal => SendSignals(), null), null, 16, 16);
 		}
 
 		protected override void DisableTimer()
