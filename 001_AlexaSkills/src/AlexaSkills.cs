@@ -355,9 +355,6 @@ namespace AlexaSkills
                 foreach (AlexaSkill s in FavList)
                 {
                     reducedSkillList.Add(s);
-                    // RowID is numbered in list order before sorting, so it need not match the
-                    // order shown.
-                    s.RowID = rowID++;  //Used to update 'new' flag
                 }
 
                 reducedSkillList.Sort(delegate (AlexaSkill x, AlexaSkill y)
@@ -373,7 +370,6 @@ namespace AlexaSkills
                     if (skill.CategoryID == cat.ID)
                     {
                         reducedSkillList.Add(skill);
-                        skill.RowID = rowID++;  //Used to update 'new' flag
                     }
                 }
 
@@ -381,6 +377,12 @@ namespace AlexaSkills
                 {
                     return x.ID.CompareTo(y.ID);
                 });
+            }
+
+            // Rows are numbered in the order shown, so their colours alternate.
+            foreach (AlexaSkill skill in reducedSkillList)
+            {
+                skill.RowID = rowID++;  //Used to update 'new' flag
             }
             return reducedSkillList;
         }

@@ -82,10 +82,12 @@ namespace AlexaSkills
 				if (this.DetailsLink == null || this.DetailsLink.Length <= 0)
 					return null;
 
-				// The ID is the text between the last slash and the following "?"; a link with no
-				// "?" after the last slash gives a negative length and Substring throws.
+				// The ID is the text between the last slash and the following "?", or the end of the
+				// link when no "?" follows.
 				int last_ = this.DetailsLink.LastIndexOf("/");
-				int QM = this.DetailsLink.IndexOf("?", last_);
+				int QM = this.DetailsLink.IndexOf("?", last_ + 1);
+				if (QM < 0)
+					QM = this.DetailsLink.Length;
 
 				return this.DetailsLink.Substring(last_+1, QM-last_-1);
 			}

@@ -58,8 +58,8 @@ namespace AlexaSkills
 		{
 			int RowID = 0;
 			
-			// Only categories with at least one top skill are kept; RowID follows the source
-			// order, not the sorted title order.
+			// Only categories with at least one top skill are kept, numbered in the sorted title
+			// order.
 			this.TopCategoryList = new List<SkillCategory>();
 
 			foreach (var cat in allCategories.CategoryList)
@@ -69,15 +69,17 @@ namespace AlexaSkills
 					if (skill.CategoryID == cat.ID)
 					{
 						this.TopCategoryList.Add(cat);
-						cat.RowID = RowID++;
 						break;
 					}
 				}
 			}
 
-			// The sort runs after RowID is assigned, so RowIDs do not match positions in the
-			// sorted list.
 			this.TopCategoryList.Sort((x, y) => x.Title.CompareTo(y.Title));
+
+			foreach (var cat in this.TopCategoryList)
+			{
+				cat.RowID = RowID++;
+			}
 		}
 		
 		public void PopulateCategoryNames(List<AlexaTopSkill> list, SkillCategories Categories)
@@ -113,11 +115,8 @@ namespace AlexaSkills
 				foreach (var skill in this.TopFavList)
 				{
 					res.Add(skill);
-					skill.RowID = RowID++;
 				}
 
-				// RowIDs are assigned before sorting, so the alternating row colours follow
-				// insertion order, not display order.
 				res.Sort((x, y) => x.ID.CompareTo(y.ID));
 			}
 			else
@@ -127,11 +126,16 @@ namespace AlexaSkills
 					if (skill.CategoryID == cat.ID)
 					{
 						res.Add(skill);
-						skill.RowID = RowID++;
 					}
 				}
 
 				res.Sort((x, y) => x.TopOrder.CompareTo(y.TopOrder));
+			}
+
+			// Rows are numbered in the order shown, so their colours alternate.
+			foreach (var skill in res)
+			{
+				skill.RowID = RowID++;
 			}
 			
 			return res;

@@ -105,6 +105,17 @@ namespace AlexaSkills
                 }
             }
         }
+        /// <summary>
+        /// Clear raises a Reset that lists no old items, so their handlers are unhooked here first.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (var item in Items)
+            {
+                item.PropertyChanged -= item_PropertyChanged;
+            }
+            base.ClearItems();
+        }
         private void item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
 

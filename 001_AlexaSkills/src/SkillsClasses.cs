@@ -47,8 +47,9 @@ namespace AlexaSkills
 		public string ShortMonthName {
 			get{ 
 				// Takes the first three letters of the full month name in the current culture,
-				// e.g. "September" gives "Sep". It needs a name of at least three characters.
-				return PublishedDate.ToString ("MMMM").Substring (0, 3);
+				// e.g. "September" gives "Sep"; a shorter name, such as "9月", is taken whole.
+				string month = PublishedDate.ToString ("MMMM");
+				return month.Substring (0, Math.Min (3, month.Length));
 			}
 		}
 		[JsonIgnore]
@@ -150,9 +151,10 @@ namespace AlexaSkills
 			set
 			{
 				RowID = value;
-				// The change is raised under the name "RowID", the field's name, not
-				// "RowIDNotify".
-				NotifyPropertyChanged("RowID");
+				// Title and Background are worked out from RowID, so their bindings refresh too.
+				NotifyPropertyChanged("RowIDNotify");
+				NotifyPropertyChanged("Title");
+				NotifyPropertyChanged("Background");
 			}
 		}
 		[JsonIgnore]

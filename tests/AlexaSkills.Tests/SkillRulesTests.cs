@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using AlexaSkills.Helpers;
 using Xunit;
@@ -47,6 +48,24 @@ namespace AlexaSkills.Tests
 			Assert.Equal(new[] { "Nov", "Oct", "Sep" }, skills.PreviousMonths.Select(m => m.MonthName));
 			Assert.Equal(new[] { "This months latest plus coming skills", "3 Previous Skills", "2 Previous Skills" }, skills.PreviousMonths.Select(m => m.Title));
 			Assert.Equal(new[] { 5, 4, 3 }, skills.GetSkillsForMonth(skills.PreviousMonths[1]).Select(s => s.ID));
+		}
+
+		[Fact]
+		public void MonthsAreGroupedInACultureWithMonthNamesOfTwoCharacters()
+		{
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
+			try
+			{
+				var skills = new SkillStore(categories);
+
+				Assert.Equal(new[] { "11月", "10月", "9月" }, skills.PreviousMonths.Select(m => m.MonthName));
+				Assert.Equal(new[] { 2, 1 }, skills.GetSkillsForMonth(skills.PreviousMonths[2]).Select(s => s.ID));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
@@ -145,7 +164,12 @@ namespace AlexaSkills.Tests
 
 			Assert.Equal(new[] { "Games & Trivia", "Music & Audio" }, top.TopCategoryList.Select(c => c.Title));
 			Assert.Equal(new[] { 102, 101, 103, 104 }, top.GetTopSkillsForCategory(top.TopCategoryList[1]).Select(s => s.ID));
-			Assert.Equal("B0TOP00102", top.TopList.Single(s => s.ID == 102).SkillLinkID);
+			var sleep = top.TopList.Single(s => s.ID == 102);
+			Assert.Equal("B0TOP00102", sleep.SkillLinkID);
+			sleep.DetailsLink = "https://skills.example/dp/B0TOP00102";
+			Assert.Equal("B0TOP00102", sleep.SkillLinkID);
+			sleep.DetailsLink = "B0TOP00102";
+			Assert.Equal("B0TOP00102", sleep.SkillLinkID);
 		}
 	}
 }
