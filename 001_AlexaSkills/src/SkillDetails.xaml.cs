@@ -210,7 +210,9 @@ namespace AlexaSkills
 			try
 			{
 				var isource = await downloader.GetAlexaSkillIconTransparent (ImageLink);
-				imgIcon.Source = isource;
+				if (isource != null) {
+					imgIcon.Source = isource;
+				}
 			}
 			catch
 			{

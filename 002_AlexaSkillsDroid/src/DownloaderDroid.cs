@@ -36,8 +36,6 @@ namespace AlexaSkills.Droid
 
         public void DownloadTextFile(string url, DownloadCompleted callback)
         {
-            // A single field holds the callback, so a second download started before the first
-            // finishes sends both results to the newest callback.
             CallBack = callback;
             WebClient client = new WebClient();
 
@@ -51,7 +49,9 @@ namespace AlexaSkills.Droid
             {
                 Uri uri = new System.Uri(url);
                 client.Encoding = System.Text.Encoding.UTF8;
-                client.DownloadStringAsync(uri);
+                // Each download carries its own callback, so one started before another finishes
+                // still reaches its own caller.
+                client.DownloadStringAsync(uri, callback);
             }
             catch (System.Exception e)
             {
@@ -69,6 +69,7 @@ namespace AlexaSkills.Droid
 
         private void WebClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
+            var completed = (DownloadCompleted)e.UserState;
             try
             {
                 // Reading Result throws if the download failed or was cancelled, which sends
@@ -76,9 +77,9 @@ namespace AlexaSkills.Droid
                 var text = e.Result;
 
                 //If one's specified, it's how we know the file's been downloaded and it can then read the text
-                if (CallBack != null)
+                if (completed != null)
                 {
-                    CallBack(text);
+                    completed(text);
                 }
             }
             catch (System.Exception exc)
@@ -86,9 +87,9 @@ namespace AlexaSkills.Droid
                 //Either the url is invalid or there's no internet connection
 
                 //If we're allowing for fail then check for a callback
-                if (CallBack != null)
+                if (completed != null)
                 {
-                    CallBack("");
+                    completed("");
                 }
             }
         }
@@ -96,9 +97,13 @@ namespace AlexaSkills.Droid
         //Processes image to make a transparent version
         public async Task<ImageSource> GetAlexaSkillIconTransparent(string imageUrl)
         {
-            // Downloads the image on the calling thread. A null bitmap, from empty data or
-            // undecodable bytes, makes the next line throw.
-            var imgBitmap = GetImageBitmapFromUrl(imageUrl);
+            // Downloads and processes the image off the calling thread. Empty data or undecodable
+            // bytes give no bitmap, and so no icon.
+            var imgBitmap = await Task.Run(() => GetImageBitmapFromUrl(imageUrl)).ConfigureAwait(false);
+            if (imgBitmap == null)
+            {
+                return null;
+            }
 
             int[] pixels = new int[imgBitmap.Width * imgBitmap.Height];
             imgBitmap.GetPixels(pixels, 0, imgBitmap.Width, 0, 0, imgBitmap.Width, imgBitmap.Height);

@@ -32,6 +32,11 @@ namespace AlexaSkills.Tests
 		public static byte[] Icon;
 		public static int FeedRequests;
 
+		/// <summary>
+		/// The icon link answers once this is set, or after five seconds.
+		/// </summary>
+		public static ManualResetEventSlim IconAnswered = new ManualResetEventSlim(true);
+
 		static AppHarness()
 		{
 			Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "AlexaSkills.Tests"));
@@ -64,6 +69,7 @@ namespace AlexaSkills.Tests
 				}
 				else if (context.Request.Url.AbsolutePath == "/icon.png")
 				{
+					IconAnswered.Wait(TimeSpan.FromSeconds(5));
 					body = Icon;
 				}
 				context.Response.StatusCode = body == null ? 404 : 200;

@@ -63,7 +63,11 @@ namespace AlexaSkills.Tests
 		public void SkillIconHasItsWhiteEdgesClearedAndItsInsideKept()
 		{
 			AppHarness.Icon = Icon();
+			AppHarness.IconAnswered.Reset();
 			var icon = AppHarness.Start(TodaysFeed()).PageLatestSkill.FindByName<Image>("imgIcon");
+			var shownWhileDownloading = AppHarness.Bytes(icon.Source);
+			AppHarness.IconAnswered.Set();
+			Assert.Equal(AppHarness.Resource("EmptySkill.png"), shownWhileDownloading);
 			SKBitmap shown = null;
 			AppHarness.WaitFor(() => (shown = SKBitmap.Decode(AppHarness.Bytes(icon.Source))).Width == 10);
 
